@@ -298,6 +298,7 @@ namespace RE434_Manager
                 Config.Instance.ComPort = form.SelectedComPort;
                 Config.Instance.OpenReportAfterPrint = form.OpenReportAfterSave;
                 Config.Instance.PlaySoundOnEvent = form.PlaySoundOnEvent;
+                Config.Instance.AutoSaveDeviceStatusOnExit = form.AutoSaveOnExit;
                 Config.Save();
 
                 commandManager.InitializeComPort();
@@ -381,6 +382,7 @@ namespace RE434_Manager
             commandManager = new CommandManager(new SerialCommunication(serialPort1));
             commandManager.ProgressReportEvent += commandManager_ProgressReportEvent;
             commandManager.DeviceEvent += commandManager_DeviceEvent;
+            commandManager.BusyChanged += commandManager_BusyChanged;
         }
 
         private void commandManager_BusyChanged(bool value)

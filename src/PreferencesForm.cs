@@ -64,6 +64,10 @@ namespace RE434_Manager
 			get { return OpenReportAfterSaveCheckBox.Checked; }
 		}
 
+		public bool AutoSaveOnExit {
+			get { return autoSaveOnExitCheckBox.Checked; }
+		}
+
         public bool PlaySoundOnEvent
         {
             get { return playSoundOnEventCheckbox.Checked; }

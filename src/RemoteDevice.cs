@@ -22,7 +22,7 @@ namespace RE434_Manager
             DeviceIndex = Logic.Common.ToUInt16(bytes, startIndex);
             SerialNumber = Logic.Common.ToUInt32(bytes, startIndex + 2);
             EncryptedPart = Logic.Common.ToUInt32(bytes, startIndex + 6);
-            RelayConf = Logic.Common.ToUShort(bytes, startIndex + 10);
+            RelayConf = Logic.Common.ToUInt16(bytes, startIndex + 10);
         
         }
 

@@ -81,6 +81,11 @@ namespace RE434_Manager
                 rxBuffer.Add(Invert((byte)SerialPort.ReadByte()));
             }
 
+            if (Logic.Config.Instance.OutputReceivedBytes)
+            {
+                PrintBuffer();
+            }
+
             // zawieszenie przetwarzania danych - pobranie ramki jest nadal aktywne
             if (!suspendReceive)
             {
