@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using RE434_Manager;
+using RE434_Manager.Logic;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Manager.Tests
+{
+    /// <summary>
+    /// Each test runs in its own empty working directory, with the program's static instances
+    /// (Config, DeviceConfiguration, DeviceEventLog) cleared.
+    /// </summary>
+    public abstract class AppTest : IDisposable
+    {
+        protected readonly string Dir;
+        private readonly string previousDir = Directory.GetCurrentDirectory();
+
+        protected AppTest()
+        {
+            Dir = Path.Combine(Path.GetTempPath(), "re434-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Dir);
+            Directory.SetCurrentDirectory(Dir);
+            typeof(Config).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            DeviceConfiguration.Instance = null;
+            DeviceEventLog.Instance = null;
+        }
+
+        public virtual void Dispose()
+        {
+            foreach (Form form in new System.Collections.Generic.List<Form>(Application.OpenForms.Cast()))
+            {
+                form.Dispose();
+            }
+            Directory.SetCurrentDirectory(previousDir);
+            try { Directory.Delete(Dir, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// A MainForm shown as the program shows it; its Load has run.
+        /// </summary>
+        protected static MainForm ShowMainForm()
+        {
+            MainForm form = new MainForm();
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        protected static T Get<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+        }
+
+        /// <summary>
+        /// Calls a form's event handler as a click would.
+        /// </summary>
+        protected static void Click(object target, string handler)
+        {
+            target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(target, new object[] { null, EventArgs.Empty });
+        }
+
+        /// <summary>
+        /// Waits on another thread for an open form that the predicate picks (a modal dialog or a
+        /// MessageBox) and runs the action on that form's thread. Join the returned thread to see
+        /// that the dialog came.
+        /// </summary>
+        protected static Thread Answer(Func<Form, bool> pick, Action<Form> action)
+        {
+            Thread thread = new Thread(delegate ()
+            {
+                DateTime until = DateTime.Now.AddSeconds(20);
+                while (DateTime.Now < until)
+                {
+                    foreach (Form form in Application.OpenForms.Cast())
+                    {
+                        if (form.Visible && pick(form))
+                        {
+                            form.BeginInvoke(action, form);
+                            return;
+                        }
+                    }
+                    Thread.Sleep(50);
+                }
+                throw new TimeoutException("no dialog came");
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            return thread;
+        }
+
+        protected static Thread AnswerMessageBox(DialogResult result)
+        {
+            return Answer(f => f.GetType().Name == "MessageBoxForm", f => f.DialogResult = result);
+        }
+    }
+
+    static class FormCollectionExtensions
+    {
+        public static System.Collections.Generic.IEnumerable<Form> Cast(this FormCollection forms)
+        {
+            Form[] copy = new Form[forms.Count];
+            for (int i = 0; i < copy.Length; i++)
+            {
+                copy[i] = forms[i];
+            }
+            return copy;
+        }
+    }
+}
