@@ -51,9 +51,24 @@ namespace Manager.Tests
             return form;
         }
 
+        protected static RemoteDeviceUser AddUser(uint serial, string name, ushort relayConf)
+        {
+            RemoteDeviceUser user = new RemoteDeviceUser();
+            user.RemoteDevice = new RemoteDevice { SerialNumber = serial, RelayConf = relayConf };
+            user.Name = name;
+            user.Description = name + " opis";
+            DeviceConfiguration.Instance.Users.Add(user);
+            return user;
+        }
+
         protected static T Get<T>(object target, string field)
         {
-            return (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+            Type type = target.GetType();
+            while (type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance) == null)
+            {
+                type = type.BaseType;
+            }
+            return (T)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
 
         /// <summary>
@@ -97,6 +112,23 @@ namespace Manager.Tests
         protected static Thread AnswerMessageBox(DialogResult result)
         {
             return Answer(f => f.GetType().Name == "MessageBoxForm", f => f.DialogResult = result);
+        }
+
+        /// <summary>
+        /// Fills Mono's open or save dialog with the path and accepts it; a null path cancels it.
+        /// </summary>
+        protected static Thread AnswerFileDialog(string path)
+        {
+            return Answer(f => f.GetType().Name == "DialogForm", delegate (Form f)
+            {
+                object dialog = f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                if (path != null)
+                {
+                    Get<ComboBox>(dialog, "fileNameComboBox").Text = path;
+                }
+                typeof(FileDialog).GetMethod(path != null ? "OnClickOpenSaveButton" : "OnClickCancelButton", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(dialog, new object[] { null, EventArgs.Empty });
+            });
         }
     }
 
