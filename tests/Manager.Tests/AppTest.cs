@@ -98,6 +98,63 @@ namespace Manager.Tests
         {
             return Answer(f => f.GetType().Name == "MessageBoxForm", f => f.DialogResult = result);
         }
+
+        /// <summary>
+        /// Answers Mono's open or save file dialog (a CommonDialog+DialogForm) as a user would:
+        /// types the path into the file name box and presses the open/save button.
+        /// </summary>
+        protected static Thread AnswerFileDialog(string path)
+        {
+            return Answer(f => f.GetType().Name == "DialogForm", f =>
+            {
+                object dialog = Get<object>(f, "owner");
+                BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = path;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", flags).GetValue(dialog)).PerformClick();
+            });
+        }
+
+        /// <summary>
+        /// Turns admin mode on as the user does: the admin button, then the default PIN typed into
+        /// the PIN dialog.
+        /// </summary>
+        protected static void TurnOnAdminMode(MainForm form)
+        {
+            Thread answer = Answer(f => f is PinCodeForm, f =>
+            {
+                Get<TextBox>(f, "textBoxPin").Text = "Admin";
+                Get<Button>(f, "buttonOK").PerformClick();
+            });
+            Click(form, "buttonInputPin_Click");
+            answer.Join();
+        }
+
+        /// <summary>
+        /// A remote with its user, as a saved configuration holds it.
+        /// </summary>
+        protected static RemoteDeviceUser Remote(uint serial, ushort deviceIndex, ushort number)
+        {
+            RemoteDeviceUser user = new RemoteDeviceUser();
+            user.RemoteDevice = new RemoteDevice { SerialNumber = serial, DeviceIndex = deviceIndex, RelayConf = 0x8421 };
+            user.VisibleIndex = number;
+            user.Name = "User " + serial;
+            return user;
+        }
+
+        /// <summary>
+        /// Writes a configuration with these remotes to path ("DeviceConfiguration.dcf" is the one
+        /// the program starts with) and returns it.
+        /// </summary>
+        protected static DeviceConfiguration SaveConfiguration(string path, params RemoteDeviceUser[] users)
+        {
+            DeviceConfiguration configuration = new DeviceConfiguration();
+            foreach (RemoteDeviceUser user in users)
+            {
+                configuration.Users.Add(user);
+            }
+            configuration.Save(path);
+            return configuration;
+        }
     }
 
     static class FormCollectionExtensions
