@@ -57,6 +57,15 @@ namespace Manager.Tests
         }
 
         /// <summary>
+        /// A text from the program's resources, as it shows it.
+        /// </summary>
+        protected static string Resource(string name)
+        {
+            return (string)typeof(MainForm).Assembly.GetType("RE434_Manager.Properties.Resources")
+                .GetProperty(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
+        /// <summary>
         /// Calls a form's event handler as a click would.
         /// </summary>
         protected static void Click(object target, string handler)
