@@ -488,9 +488,9 @@ namespace RE434_Manager
             viewEventForDeviceToolStripMenuItem.Enabled = dataGridViewDevices.SelectedRows.Count > 0;
 
             setAsMasterMenuItem.Enabled = dataGridViewDevices.SelectedRows.Count == 1;
-            // SelectedRowIndex returns -1 unless exactly one row is selected. The menu text
-            // switches to "reset" when the selected row's index equals the master index.
-            if (SelectedRowIndex == DeviceConfiguration.Instance.MasterDeviceIndex)
+            // SelectedUser is null unless exactly one row is selected. The menu text switches to
+            // "reset" when the selected remote's device index equals the master index.
+            if (SelectedUser != null && SelectedUser.RemoteDevice.DeviceIndex == DeviceConfiguration.Instance.MasterDeviceIndex)
             {
                 setAsMasterMenuItem.Text = Resources.ResetAsMaster;
             }
