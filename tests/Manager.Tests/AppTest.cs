@@ -77,7 +77,8 @@ namespace Manager.Tests
         /// <summary>
         /// Waits on another thread for an open form that the predicate picks (a modal dialog or a
         /// MessageBox) and runs the action on that form's thread. Join the returned thread to see
-        /// that the dialog came.
+        /// that the dialog came. If the action throws, the dialog is closed so the test fails
+        /// instead of hanging.
         /// </summary>
         protected static Thread Answer(Func<Form, bool> pick, Action<Form> action)
         {
@@ -90,7 +91,18 @@ namespace Manager.Tests
                     {
                         if (form.Visible && pick(form))
                         {
-                            form.BeginInvoke(action, form);
+                            form.BeginInvoke(new Action(delegate ()
+                            {
+                                try
+                                {
+                                    action(form);
+                                }
+                                catch
+                                {
+                                    form.Close();
+                                    throw;
+                                }
+                            }));
                             return;
                         }
                     }
