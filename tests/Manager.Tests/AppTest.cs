@@ -72,6 +72,15 @@ namespace Manager.Tests
         }
 
         /// <summary>
+        /// A text from the program's resources, as it shows it.
+        /// </summary>
+        protected static string Resource(string name)
+        {
+            return (string)typeof(MainForm).Assembly.GetType("RE434_Manager.Properties.Resources")
+                .GetProperty(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
+        /// <summary>
         /// Calls a form's event handler as a click would.
         /// </summary>
         protected static void Click(object target, string handler)
@@ -83,7 +92,8 @@ namespace Manager.Tests
         /// <summary>
         /// Waits on another thread for an open form that the predicate picks (a modal dialog or a
         /// MessageBox) and runs the action on that form's thread. Join the returned thread to see
-        /// that the dialog came.
+        /// that the dialog came. If the action throws, the dialog is closed so the test fails
+        /// instead of hanging.
         /// </summary>
         protected static Thread Answer(Func<Form, bool> pick, Action<Form> action)
         {
@@ -96,7 +106,18 @@ namespace Manager.Tests
                     {
                         if (form.Visible && pick(form))
                         {
-                            form.BeginInvoke(action, form);
+                            form.BeginInvoke(new Action(delegate ()
+                            {
+                                try
+                                {
+                                    action(form);
+                                }
+                                catch
+                                {
+                                    form.Close();
+                                    throw;
+                                }
+                            }));
                             return;
                         }
                     }
@@ -129,6 +150,48 @@ namespace Manager.Tests
                 typeof(FileDialog).GetMethod(path != null ? "OnClickOpenSaveButton" : "OnClickCancelButton", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(dialog, new object[] { null, EventArgs.Empty });
             });
+        }
+
+        /// <summary>
+        /// Turns admin mode on as the user does: the admin button, then the default PIN typed into
+        /// the PIN dialog.
+        /// </summary>
+        protected static void TurnOnAdminMode(MainForm form)
+        {
+            Thread answer = Answer(f => f is PinCodeForm, f =>
+            {
+                Get<TextBox>(f, "textBoxPin").Text = "Admin";
+                Get<Button>(f, "buttonOK").PerformClick();
+            });
+            Click(form, "buttonInputPin_Click");
+            answer.Join();
+        }
+
+        /// <summary>
+        /// A remote with its user, as a saved configuration holds it.
+        /// </summary>
+        protected static RemoteDeviceUser Remote(uint serial, ushort deviceIndex, ushort number)
+        {
+            RemoteDeviceUser user = new RemoteDeviceUser();
+            user.RemoteDevice = new RemoteDevice { SerialNumber = serial, DeviceIndex = deviceIndex, RelayConf = 0x8421 };
+            user.VisibleIndex = number;
+            user.Name = "User " + serial;
+            return user;
+        }
+
+        /// <summary>
+        /// Writes a configuration with these remotes to path ("DeviceConfiguration.dcf" is the one
+        /// the program starts with) and returns it.
+        /// </summary>
+        protected static DeviceConfiguration SaveConfiguration(string path, params RemoteDeviceUser[] users)
+        {
+            DeviceConfiguration configuration = new DeviceConfiguration();
+            foreach (RemoteDeviceUser user in users)
+            {
+                configuration.Users.Add(user);
+            }
+            configuration.Save(path);
+            return configuration;
         }
     }
 
