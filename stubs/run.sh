@@ -33,6 +33,9 @@ if out_of_date "$receiver" "$repo/stubs/Receiver" || out_of_date "$shim" "$repo/
     dotnet build "$repo/stubs/Receiver/Receiver.csproj" >&2
 fi
 
+if [ -z "$DISPLAY" ]; then
+    echo "DISPLAY is not set; the program needs one (e.g. xvfb-run -a $0)." >&2
+fi
 if ! grep -qs "<ComPort>$port</ComPort>" config.xml; then
     echo "In the program pick $port in Plik -> Preferencje (admin mode first, PIN \"Admin\")."
 fi

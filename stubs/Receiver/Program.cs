@@ -97,7 +97,7 @@ namespace RE434_Manager.Stubs
                     Console.WriteLine("receiver: {0}", e.Message);
                 }
             }
-            Console.WriteLine("receiver: end of input; typed commands are off (Ctrl+C ends)");
+            Console.WriteLine("receiver: end of standard input; no more typed commands");
             Thread.Sleep(Timeout.Infinite);
         }
     }
