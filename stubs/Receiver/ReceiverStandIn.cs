@@ -147,6 +147,11 @@ namespace RE434_Manager.Stubs
         /// <summary>Least milliseconds between two frames sent, so the program never gets two in one read.</summary>
         public int FrameGap { get; set; }
 
+        /// <summary>When set, frames are taken but not answered, as by a port with nothing behind it.</summary>
+        public bool Silent { get; set; }
+        /// <summary>When set, the next reply goes out with a wrong checksum.</summary>
+        public bool CorruptNextReply { get; set; }
+
         /// <summary>True after CF 08 (Keeloq), false after CF 00 (normal, Daimonion).</summary>
         public bool LearnMode
         {
@@ -444,10 +449,21 @@ namespace RE434_Manager.Stubs
                     }
                     byte[] frame = rx.GetRange(0, 2 + rx[1]).ToArray();
                     rx.RemoveRange(0, frame.Length);
+                    if (Silent)
+                    {
+                        Report("silent: {0} not answered", Name(frame[2]));
+                        continue;
+                    }
                     byte[] reply;
                     lock (sync)
                     {
                         reply = Answer(frame);
+                    }
+                    if (CorruptNextReply)
+                    {
+                        CorruptNextReply = false;
+                        reply[reply.Length - 1] ^= 0xFF;
+                        Report("the reply's checksum is corrupted");
                     }
                     Send(reply, ReplyDelay);
                 }

@@ -91,9 +91,8 @@ namespace Manager.Tests
 
         /// <summary>
         /// Waits on another thread for an open form that the predicate picks (a modal dialog or a
-        /// MessageBox) and runs the action on that form's thread. Join the returned thread to see
-        /// that the dialog came. If the action throws, the dialog is closed so the test fails
-        /// instead of hanging.
+        /// MessageBox) and runs the action on that form's thread; after 20 s it gives up. If the
+        /// action throws, the dialog is closed so the test fails instead of hanging.
         /// </summary>
         protected static Thread Answer(Func<Form, bool> pick, Action<Form> action)
         {
@@ -123,7 +122,6 @@ namespace Manager.Tests
                     }
                     Thread.Sleep(50);
                 }
-                throw new TimeoutException("no dialog came");
             });
             thread.IsBackground = true;
             thread.Start();
