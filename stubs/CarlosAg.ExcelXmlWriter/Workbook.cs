@@ -19,21 +19,21 @@ namespace CarlosAg.ExcelXmlWriter
             using (XmlWriter writer = XmlWriter.Create(path, settings))
             {
                 writer.WriteProcessingInstruction("mso-application", "progid=\"Excel.Sheet\"");
-                writer.WriteStartElement("Workbook", ss);
+                writer.WriteStartElement("", "Workbook", ss);
                 writer.WriteAttributeString("xmlns", "ss", null, ss);
-                writer.WriteStartElement("Styles", ss);
+                writer.WriteStartElement("", "Styles", ss);
                 foreach (WorksheetStyle style in Styles)
                 {
-                    writer.WriteStartElement("Style", ss);
-                    writer.WriteAttributeString("ID", ss, style.ID);
-                    writer.WriteStartElement("Font", ss);
+                    writer.WriteStartElement("", "Style", ss);
+                    writer.WriteAttributeString("ss", "ID", ss, style.ID);
+                    writer.WriteStartElement("", "Font", ss);
                     if (style.Font.Bold)
                     {
-                        writer.WriteAttributeString("Bold", ss, "1");
+                        writer.WriteAttributeString("ss", "Bold", ss, "1");
                     }
                     if (style.Font.Size > 0)
                     {
-                        writer.WriteAttributeString("Size", ss, style.Font.Size.ToString());
+                        writer.WriteAttributeString("ss", "Size", ss, style.Font.Size.ToString());
                     }
                     writer.WriteEndElement();
                     writer.WriteEndElement();
@@ -41,21 +41,21 @@ namespace CarlosAg.ExcelXmlWriter
                 writer.WriteEndElement();
                 foreach (Worksheet sheet in Worksheets)
                 {
-                    writer.WriteStartElement("Worksheet", ss);
-                    writer.WriteAttributeString("Name", ss, sheet.Name);
-                    writer.WriteStartElement("Table", ss);
+                    writer.WriteStartElement("", "Worksheet", ss);
+                    writer.WriteAttributeString("ss", "Name", ss, sheet.Name);
+                    writer.WriteStartElement("", "Table", ss);
                     foreach (WorksheetRow row in sheet.Table.Rows)
                     {
-                        writer.WriteStartElement("Row", ss);
+                        writer.WriteStartElement("", "Row", ss);
                         foreach (WorksheetCell cell in row.Cells)
                         {
-                            writer.WriteStartElement("Cell", ss);
+                            writer.WriteStartElement("", "Cell", ss);
                             if (cell.StyleID != null)
                             {
-                                writer.WriteAttributeString("StyleID", ss, cell.StyleID);
+                                writer.WriteAttributeString("ss", "StyleID", ss, cell.StyleID);
                             }
-                            writer.WriteStartElement("Data", ss);
-                            writer.WriteAttributeString("Type", ss, "String");
+                            writer.WriteStartElement("", "Data", ss);
+                            writer.WriteAttributeString("ss", "Type", ss, "String");
                             writer.WriteString(cell.Data);
                             writer.WriteEndElement();
                             writer.WriteEndElement();

@@ -169,7 +169,7 @@ namespace RE434_Manager.UI.Filters
             // labelStart
             // 
             this.labelStart.AutoSize = true;
-            this.labelStart.Location = new System.Drawing.Point(3, 74);
+            this.labelStart.Location = new System.Drawing.Point(3, 76);
             this.labelStart.Name = "labelStart";
             this.labelStart.Text = "Od:";
             // 
@@ -177,16 +177,16 @@ namespace RE434_Manager.UI.Filters
             // 
             this.dateTimePickerStart.CustomFormat = "yyyy-MM-dd HH:mm";
             this.dateTimePickerStart.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
-            this.dateTimePickerStart.Location = new System.Drawing.Point(3, 90);
+            this.dateTimePickerStart.Location = new System.Drawing.Point(40, 72);
             this.dateTimePickerStart.Name = "dateTimePickerStart";
-            this.dateTimePickerStart.Size = new System.Drawing.Size(165, 20);
+            this.dateTimePickerStart.Size = new System.Drawing.Size(128, 20);
             this.dateTimePickerStart.TabIndex = 5;
             this.dateTimePickerStart.ValueChanged += new System.EventHandler(this.OnFilterChanged);
             // 
             // labelEnd
             // 
             this.labelEnd.AutoSize = true;
-            this.labelEnd.Location = new System.Drawing.Point(3, 114);
+            this.labelEnd.Location = new System.Drawing.Point(3, 102);
             this.labelEnd.Name = "labelEnd";
             this.labelEnd.Text = "Do:";
             // 
@@ -194,24 +194,24 @@ namespace RE434_Manager.UI.Filters
             // 
             this.dateTimePickerEnd.CustomFormat = "yyyy-MM-dd HH:mm";
             this.dateTimePickerEnd.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
-            this.dateTimePickerEnd.Location = new System.Drawing.Point(3, 130);
+            this.dateTimePickerEnd.Location = new System.Drawing.Point(40, 98);
             this.dateTimePickerEnd.Name = "dateTimePickerEnd";
-            this.dateTimePickerEnd.Size = new System.Drawing.Size(165, 20);
+            this.dateTimePickerEnd.Size = new System.Drawing.Size(128, 20);
             this.dateTimePickerEnd.TabIndex = 6;
             this.dateTimePickerEnd.ValueChanged += new System.EventHandler(this.OnFilterChanged);
             // 
             // labelText
             // 
             this.labelText.AutoSize = true;
-            this.labelText.Location = new System.Drawing.Point(3, 154);
+            this.labelText.Location = new System.Drawing.Point(3, 128);
             this.labelText.Name = "labelText";
             this.labelText.Text = "Tekst:";
             // 
             // textBoxText
             // 
-            this.textBoxText.Location = new System.Drawing.Point(3, 170);
+            this.textBoxText.Location = new System.Drawing.Point(40, 124);
             this.textBoxText.Name = "textBoxText";
-            this.textBoxText.Size = new System.Drawing.Size(165, 20);
+            this.textBoxText.Size = new System.Drawing.Size(128, 20);
             this.textBoxText.TabIndex = 7;
             this.textBoxText.TextChanged += new System.EventHandler(this.OnFilterChanged);
             // 
