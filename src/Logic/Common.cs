@@ -39,7 +39,7 @@ namespace RE434_Manager.Logic
         public static string GetFunctionNamesForRelayConfig(int relays)
         {
             List<string> names = new List<string>();
-            foreach (Relay relay in new Relay[] { Relay.Relay1, Relay.Relay2, Relay.Relay3, Relay.Relay4 })
+            foreach (Relay relay in RelayConfig.Relays)
             {
                 if ((relays & (int)relay) != 0)
                 {

@@ -10,7 +10,10 @@ namespace RE434_Manager.Logic
     /// </summary>
     public class RelayConfig
     {
-        private static readonly Relay[] relays = { Relay.Relay1, Relay.Relay2, Relay.Relay3, Relay.Relay4 };
+        /// <summary>
+        /// The four relays in relay order.
+        /// </summary>
+        public static readonly Relay[] Relays = { Relay.Relay1, Relay.Relay2, Relay.Relay3, Relay.Relay4 };
 
         public byte[] ConfigBytes { get; set; }
 
@@ -24,24 +27,24 @@ namespace RE434_Manager.Logic
 
         public ushort GetRelayFunction(Relay relay)
         {
-            return Common.ToUInt16(ConfigBytes, 2 * Array.IndexOf(relays, relay));
+            return Common.ToUInt16(ConfigBytes, 2 * Array.IndexOf(Relays, relay));
         }
 
         public void SetRelayFunction(Relay relay, ushort function)
         {
-            int index = 2 * Array.IndexOf(relays, relay);
+            int index = 2 * Array.IndexOf(Relays, relay);
             ConfigBytes[index] = (byte)(function >> 8);
             ConfigBytes[index + 1] = (byte)function;
         }
 
         public string GetRelayName(Relay relay)
         {
-            return RelayNames[Array.IndexOf(relays, relay)];
+            return RelayNames[Array.IndexOf(Relays, relay)];
         }
 
         public void SetRelayName(Relay relay, string name)
         {
-            RelayNames[Array.IndexOf(relays, relay)] = name;
+            RelayNames[Array.IndexOf(Relays, relay)] = name;
         }
     }
 }

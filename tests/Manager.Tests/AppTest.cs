@@ -61,6 +61,19 @@ namespace Manager.Tests
             return user;
         }
 
+        /// <summary>
+        /// Selects exactly the rows of these remotes in the remotes grid, as a user would.
+        /// </summary>
+        protected static void SelectRemotes(MainForm form, params uint[] serials)
+        {
+            DataGridView grid = Get<DataGridView>(form, "dataGridViewDevices");
+            grid.ClearSelection();
+            foreach (DataGridViewRow row in grid.Rows)
+            {
+                row.Selected = Array.IndexOf(serials, ((RemoteDeviceUser)row.DataBoundItem).SerialNumber) >= 0;
+            }
+        }
+
         protected static T Get<T>(object target, string field)
         {
             Type type = target.GetType();

@@ -86,16 +86,6 @@ namespace Manager.Tests
             return user;
         }
 
-        private static void Select(MainForm form, params uint[] serials)
-        {
-            DataGridView grid = Get<DataGridView>(form, "dataGridViewDevices");
-            grid.ClearSelection();
-            foreach (DataGridViewRow row in grid.Rows)
-            {
-                row.Selected = serials.Contains(((RemoteDeviceUser)row.DataBoundItem).SerialNumber);
-            }
-        }
-
         [Fact]
         public void WriteDeviceStatusRewritesTheRemotesOnlyWhenTheListDiffers()
         {
@@ -202,7 +192,7 @@ namespace Manager.Tests
             Learnt(20, 0x8421);
             Receiver.Store(10, 0x8421);
             Application.DoEvents();
-            Select(form, 10, 20);
+            SelectRemotes(form, 10, 20);
             AnswerEveryMessageBox(DialogResult.No);
 
             Click(form, "removeSelectedDeviceToolStripMenuItem_Click");
@@ -220,7 +210,7 @@ namespace Manager.Tests
             RemoteDeviceUser written = Learnt(10, 0x0042);
             RemoteDeviceUser other = Learnt(20, 0x8421);
             Application.DoEvents();
-            Select(form, 10);
+            SelectRemotes(form, 10);
 
             Click(form, "writeDevicesToolStripMenuItem_Click");
 
@@ -237,7 +227,7 @@ namespace Manager.Tests
             Learnt(10, 0x8421);
             Learnt(20, 0x8421);
             Application.DoEvents();
-            Select(form, 20);
+            SelectRemotes(form, 20);
 
             Click(form, "setAsMasterMenuItem_Click");
             Assert.Equal(1, Receiver.MasterIndex);

@@ -29,11 +29,7 @@ namespace Manager.Tests
 
         private void Select(params uint[] serials)
         {
-            grid.ClearSelection();
-            foreach (DataGridViewRow row in grid.Rows)
-            {
-                row.Selected = serials.Contains(((RemoteDeviceUser)row.DataBoundItem).SerialNumber);
-            }
+            SelectRemotes(form, serials);
         }
 
         private static RemoteDeviceUser User(uint serial)

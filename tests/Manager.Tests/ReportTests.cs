@@ -21,13 +21,6 @@ namespace Manager.Tests
             Config.Instance.OpenReportAfterPrint = false;
         }
 
-        private void SelectRow(int index)
-        {
-            DataGridView grid = Get<DataGridView>(form, "dataGridViewDevices");
-            grid.ClearSelection();
-            grid.Rows[index].Selected = true;
-        }
-
         /// <summary>
         /// The cells of each row of the sheet, as a spreadsheet program reads them.
         /// </summary>
@@ -80,7 +73,7 @@ namespace Manager.Tests
             AddUser(100, "Anna", 0x8421);
             AddUser(200, "Jan", 0x0003);
             Application.DoEvents();
-            SelectRow(1);
+            SelectRemotes(form, 200);
 
             string captions = PrintFromDialog("usersToolStripMenuItem_Click", "buttonSelectedUsers");
 
@@ -101,7 +94,7 @@ namespace Manager.Tests
             DeviceEventLog.Instance.AddEvent(new RemoteDeviceEvent(100, 1, 1));
             DeviceEventLog.Instance.AddEvent(new RemoteDeviceEvent(200, 2, 6));
             Application.DoEvents();
-            SelectRow(1);
+            SelectRemotes(form, 200);
 
             string captions = PrintFromDialog("eventsToolStripMenuItem_Click", "buttonSelectedUsers");
 

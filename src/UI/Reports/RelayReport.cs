@@ -13,8 +13,6 @@ namespace RE434_Manager.UI.Reports
         private Button buttonExit;
         #endregion
 
-        private static readonly Relay[] relays = { Relay.Relay1, Relay.Relay2, Relay.Relay3, Relay.Relay4 };
-
         private void InitializeComponent()
         {
             this.groupBoxKanaly = new System.Windows.Forms.GroupBox();
@@ -25,8 +23,8 @@ namespace RE434_Manager.UI.Reports
             // 
             // checkBoxRelays
             // 
-            this.checkBoxRelays = new CheckBox[relays.Length];
-            for (int i = 0; i < relays.Length; i++)
+            this.checkBoxRelays = new CheckBox[RelayConfig.Relays.Length];
+            for (int i = 0; i < RelayConfig.Relays.Length; i++)
             {
                 this.checkBoxRelays[i] = new System.Windows.Forms.CheckBox();
                 this.checkBoxRelays[i].Checked = true;
@@ -34,7 +32,7 @@ namespace RE434_Manager.UI.Reports
                 this.checkBoxRelays[i].Name = "checkBoxRelay" + (i + 1);
                 this.checkBoxRelays[i].Size = new System.Drawing.Size(180, 20);
                 this.checkBoxRelays[i].TabIndex = i;
-                this.checkBoxRelays[i].Text = DeviceConfiguration.Instance.RelayConfig.GetRelayName(relays[i]);
+                this.checkBoxRelays[i].Text = DeviceConfiguration.Instance.RelayConfig.GetRelayName(RelayConfig.Relays[i]);
                 this.groupBoxKanaly.Controls.Add(this.checkBoxRelays[i]);
             }
             // 
@@ -94,11 +92,11 @@ namespace RE434_Manager.UI.Reports
         private void buttonPrint_Click(object sender, EventArgs e)
         {
             int mask = 0;
-            for (int i = 0; i < relays.Length; i++)
+            for (int i = 0; i < RelayConfig.Relays.Length; i++)
             {
                 if (checkBoxRelays[i].Checked)
                 {
-                    mask |= (int)relays[i];
+                    mask |= (int)RelayConfig.Relays[i];
                 }
             }
             ReportWriter.PrintRelayConfig(mask);
