@@ -198,6 +198,11 @@ namespace RE434_Manager.Logic
         {
             XmlSerializer serializer = new XmlSerializer(typeof(DeviceConfiguration));
             FileStream fs = null;
+            // Users hidden by the filter are saved too: a full list stands in for the shown one
+            // while the file is written, so the views bound to it see no change.
+            Filter.UserList shown = users;
+            users = new Filter.UserList();
+            users.AddRange(shown.AllItems);
 
             try
             {
@@ -210,6 +215,7 @@ namespace RE434_Manager.Logic
                 {
                     fs.Close();
                 }
+                users = shown;
             }
         }
 

@@ -87,6 +87,9 @@ namespace RE434_Manager.Logic
         {
             XmlSerializer s = new XmlSerializer(typeof(DeviceEventLog));
             FileStream file = null;
+            // Events hidden by the filter are saved too; the shown list is put back afterwards.
+            FilteredBindingList<RemoteDeviceEvent> shown = this.Events;
+            this.Events = new FilteredBindingList<RemoteDeviceEvent>(shown.AllItems);
 
             try {
                 // FileMode.Create truncates an existing file, so a serialization error can leave a
@@ -98,6 +101,7 @@ namespace RE434_Manager.Logic
                 if(file != null){
                     file.Close();
                 }
+                this.Events = shown;
             }
         }
 

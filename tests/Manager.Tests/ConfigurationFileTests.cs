@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using RE434_Manager;
 using RE434_Manager.Logic;
+using RE434_Manager.UI.Filters;
 using Xunit;
 
 namespace Manager.Tests
@@ -129,6 +130,27 @@ namespace Manager.Tests
             Assert.NotNull(DeviceConfiguration.Load("DeviceConfiguration.dcf"));
             Assert.Equal(3u, DeviceEventLog.Load("log.xml").Events.Single().EventNumber);
             Assert.False(File.Exists("backup1.dcf"));
+        }
+
+        [Fact]
+        public void SavingWithTheFilterOnWritesTheHiddenRemotesAndEventsToo()
+        {
+            MainForm form = ShowMainForm();
+            TurnOnAdminMode(form);
+            AddUser(1, "Anna", 0x1111);
+            AddUser(2, "Jan", 0x2222);
+            DeviceEventLog.Instance.AddEvent(new RemoteDeviceEvent(1, 1, 1));
+            DeviceEventLog.Instance.AddEvent(new RemoteDeviceEvent(2, 2, 2));
+            FilterUser filter = Get<FilterUser>(form, "eventFilter1");
+            Get<CheckBox>(filter, "checkBoxActive").Checked = true;
+            Get<CheckBox>(filter, "checkBoxOutput2").Checked = false;
+
+            Click(form, "saveCurrentConfigMenuItem_Click");
+
+            Assert.Equal(new uint[] { 1, 2 }, DeviceConfiguration.Load("DeviceConfiguration.dcf").Users.Select(u => u.SerialNumber).ToArray());
+            Assert.Equal(new uint[] { 1, 2 }, DeviceEventLog.Load("log.xml").Events.Select(e => e.EventNumber).ToArray());
+            Assert.Equal("Anna", Assert.Single(DeviceConfiguration.Instance.Users).Name);
+            Assert.Single(DeviceEventLog.Instance.Events);
         }
 
         [Fact]

@@ -149,6 +149,14 @@ namespace RE434_Manager.Logic.Filter
             ApplyFilter();  // Faz o input na lista exibida também (reapply do filtro) 
         }
 
+        /// <summary>
+        /// A copy of every item, hidden ones included.
+        /// </summary>
+        public List<T> AllItems
+        {
+            get { return new List<T>(this.innerList); }
+        }
+
         public void TriggerListResetEvent()
         {
             OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, 0)); // Notifica eventos alterados de uma vez
