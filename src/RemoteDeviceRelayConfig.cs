@@ -149,7 +149,7 @@ namespace RE434_Manager
         /// </summary>
         private void RemoteDeviceRelayConfig_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == '\r')
+            if (e.KeyChar == '\r' && buttonOK.Enabled)
             {
                 buttonOK_Click(sender, EventArgs.Empty);
             }

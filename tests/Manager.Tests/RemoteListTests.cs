@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using RE434_Manager;
 using RE434_Manager.Logic;
@@ -130,6 +131,30 @@ namespace Manager.Tests
             Assert.Equal(Tuple.Create(true, ""), states[1]);
             Assert.Equal(Tuple.Create(true, ""), states[2]);
             Assert.Equal(1, User(10).VisibleIndex);
+        }
+
+        [Fact]
+        public void EnterAppliesTheDialogOnlyWhenOkIsEnabled()
+        {
+            Start();
+            Select(10);
+            DialogResult afterNumberInUse = DialogResult.Abort;
+
+            var answer = Answer(f => f is RemoteDeviceRelayConfig, f =>
+            {
+                MethodInfo keyPress = typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance);
+                TextBox number = Get<TextBox>(f, "textBoxVisibleIndex");
+                number.Text = "2";
+                keyPress.Invoke(f, new object[] { new KeyPressEventArgs('\r') });
+                afterNumberInUse = f.DialogResult;
+                number.Text = "4";
+                keyPress.Invoke(f, new object[] { new KeyPressEventArgs('\r') });
+            });
+            Click(form, "configureDeviceButtonsToolStripMenuItem_Click");
+            answer.Join();
+
+            Assert.Equal(DialogResult.None, afterNumberInUse);
+            Assert.Equal(new ushort[] { 4, 2, 3 }, new[] { User(10).VisibleIndex, User(20).VisibleIndex, User(30).VisibleIndex });
         }
 
         [Fact]
