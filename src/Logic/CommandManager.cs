@@ -694,6 +694,11 @@ namespace RE434_Manager.Logic
                 {
                     while (Environment.TickCount < timeout && LearnDeviceMode)
                     {
+                        if (BreakCurrentOperation)
+                        {
+                            BreakCurrentOperation = false;
+                            break;
+                        }
                         if (receivedRemoteDevice != null)
                         {
                             if ((secondTransmissionRemote != null) &&

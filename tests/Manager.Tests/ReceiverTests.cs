@@ -341,6 +341,31 @@ namespace Manager.Tests
         }
 
         [Fact]
+        public void BreakEndsLearningAndTheNextReadRunsWhole()
+        {
+            MainForm form = StartProgram();
+            TurnOnAdminMode(form);
+            Receiver.Store(11, 0x8421);
+            Receiver.Store(22, 0x0012);
+            Thread breaker = new Thread(delegate ()
+            {
+                while (!Receiver.LearnMode)
+                {
+                    Thread.Sleep(10);
+                }
+                Thread.Sleep(300);
+                form.BeginInvoke(new Action(delegate () { Click(form, "buttonBreakCurrentAction_Click"); }));
+            });
+            breaker.Start();
+
+            Click(form, "buttonLearnDevice_Click");
+            Assert.False(Receiver.LearnMode);
+            Click(form, "buttonReadDeviceStatus_Click");
+
+            Assert.Equal(new uint[] { 11, 22 }, DeviceConfiguration.Instance.Users.Select(u => u.SerialNumber).ToArray());
+        }
+
+        [Fact]
         public void ReceivedBytesAreLoggedWhenAskedFor()
         {
             System.IO.File.WriteAllText("config.xml", System.IO.File.ReadAllText("config.xml")
