@@ -259,10 +259,12 @@ namespace RE434_Manager.Logic
 
         /// <summary>
         /// Wraps the silent retry loop with a Yes/No dialog after each failed round, and keeps Busy
-        /// true until the user gives up or the command succeeds.
+        /// true until the user gives up or the command succeeds; then Busy goes back to what it
+        /// was, so a job that set it stays busy.
         /// </summary>
         private bool SendCommandWithRetries(CommandType command, params byte[] bytes)
         {
+            bool wasBusy = Busy;
             Busy = true;
 
             bool result = false;
@@ -278,7 +280,7 @@ namespace RE434_Manager.Logic
                 }
             } while (!result && (tryAgain != false));
 
-            Busy = false;
+            Busy = wasBusy;
 
             return result;
         }

@@ -275,12 +275,16 @@ namespace Manager.Tests
             Receiver.Press(10, 3);
             MainForm form = StartProgram();
             DeviceEventLog.Instance.AddEvent(new RemoteDeviceEvent(10, 2, 2));
-            typeof(MainForm).GetField("nextEventRetrieval", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(form, 0L);
+            typeof(MainForm).GetField("nextEventRetrieval", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(form, (long)Environment.TickCount);
+            System.Collections.Generic.List<bool> busy = new System.Collections.Generic.List<bool>();
+            Manager(form).BusyChanged += busy.Add;
 
             Click(form, "retrieveEventsTimer_Tick");
 
             Assert.Equal(new uint[] { 1, 2, 3 }, DeviceEventLog.Instance.Events.Select(e => e.EventNumber).ToArray());
             Assert.Equal(2, Count("GetEventById"));
+            // Busy from the first command to the end of the fetching, not between commands.
+            Assert.Equal(new[] { false }, busy.SkipWhile(b => b).ToArray());
 
             Click(form, "buttongGetMissingEvents_Click");
 

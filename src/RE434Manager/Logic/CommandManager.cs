@@ -265,10 +265,12 @@ namespace RE434Manager.Logic
         }
         /// <summary>
         /// Sets Busy for the whole exchange, including the time a retry dialog is open. A Yes
-        /// answer repeats the full retry sequence again, advancing the key again.
+        /// answer repeats the full retry sequence again, advancing the key again. Busy then goes
+        /// back to what it was, so a job that set it stays busy.
         /// </summary>
         bool SendCommandWithRetries(CommandType command, int retries = allowedTries, params byte[] bytes)
         {
+            bool wasBusy = this.Busy;
             this.Busy = true;
             bool retry = false;
             bool result = false;
@@ -281,7 +283,7 @@ namespace RE434Manager.Logic
                                     CommandNames.GetCommandName(command)), "Wysyłanie komendy nie udane", System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes;
                 }
             } while (!result & retry);
-            this.Busy = false;
+            this.Busy = wasBusy;
             return result;
         }
         /// <summary>
