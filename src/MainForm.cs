@@ -691,13 +691,13 @@ namespace RE434_Manager
 
         private void buttonRemove3_Click(object sender, EventArgs e)
         {
-            int relays = Config.Instance.RelayConfig >> 12 & 0x000F;
+            int relays = Config.Instance.RelayConfig >> 8 & 0x000F;
             RunRelays(relays);
         }
 
         private void buttonRemote4_Click(object sender, EventArgs e)
         {
-            int relays = Config.Instance.RelayConfig >> 8 & 0x000F;
+            int relays = Config.Instance.RelayConfig >> 12 & 0x000F;
             RunRelays(relays);
         }
 

@@ -55,8 +55,8 @@ namespace RE434_Manager
             RemoteDevice device = user.RemoteDevice;
             buttonRelayConfig1.ButtonConfigByte = (byte)(device.RelayConf & 0x000f);
             buttonRelayConfig2.ButtonConfigByte = (byte)((device.RelayConf >> 4) & 0x000f);
-            buttonRelayConfig3.ButtonConfigByte = (byte)((device.RelayConf >> 12) & 0x000f);
-            buttonRelayConfig4.ButtonConfigByte = (byte)((device.RelayConf >> 8) & 0x000f);
+            buttonRelayConfig3.ButtonConfigByte = (byte)((device.RelayConf >> 8) & 0x000f);
+            buttonRelayConfig4.ButtonConfigByte = (byte)((device.RelayConf >> 12) & 0x000f);
 
             buttonRelayConfig1.LoadRelaysNames();
             buttonRelayConfig2.LoadRelaysNames();
@@ -120,7 +120,7 @@ namespace RE434_Manager
             get
             {
                 return (ushort)(buttonRelayConfig1.ButtonConfigByte + (buttonRelayConfig2.ButtonConfigByte << 4)
-                    + (buttonRelayConfig3.ButtonConfigByte << 12) + (buttonRelayConfig4.ButtonConfigByte << 8));
+                    + (buttonRelayConfig3.ButtonConfigByte << 8) + (buttonRelayConfig4.ButtonConfigByte << 12));
             }
         }
 

@@ -204,13 +204,15 @@ namespace Manager.Tests
                     Get<TextBox>(f, "textBoxVisibleIndex").Visible, Get<Panel>(f, "panelExpiry").Visible
                 };
                 Get<CheckBox>(Get<ButtonRelayConfig>(f, "buttonRelayConfig1"), "checkBoxRelay2").Checked = true;
+                Get<CheckBox>(Get<ButtonRelayConfig>(f, "buttonRelayConfig3"), "checkBoxRelay1").Checked = true;
                 Get<Button>(f, "buttonOK").PerformClick();
             });
             Click(form, "buttonRemoteSettings_Click");
             answer.Join();
 
             Assert.Equal(new[] { false, false, false, false }, userFieldsShown);
-            Assert.Equal(0x8423, ReadConfigFile().RelayConfig);
+            // Button 3 has the third nibble, as in the remotes grid.
+            Assert.Equal(0x8523, ReadConfigFile().RelayConfig);
         }
     }
 }

@@ -242,9 +242,10 @@ namespace Manager.Tests
             MainForm form = StartProgram();
 
             Click(form, "buttonRemote2_Click");
+            Click(form, "buttonRemove3_Click");
 
-            Assert.Equal(2, Assert.Single(Receiver.Events).Relays);
-            Assert.True(WaitFor(() => DeviceEventLog.Instance.Events.Count == 1));
+            Assert.Equal(new[] { 2, 4 }, Receiver.Events.Select(e => (int)e.Relays).ToArray());
+            Assert.True(WaitFor(() => DeviceEventLog.Instance.Events.Count == 2));
             RemoteDeviceEvent shown = (RemoteDeviceEvent)Get<DataGridView>(form, "dataGridViewEvents").Rows[0].DataBoundItem;
             Assert.Equal("PC", shown.UserName);
             Assert.Equal("Wyjście 2 ", shown.StartedRelaysText);
