@@ -295,7 +295,8 @@ namespace RE434_Manager
             form.StartPosition = FormStartPosition.CenterParent;
             if(form.ShowDialog(this) == DialogResult.OK)
             {
-                Config.Instance.ComPort = form.SelectedComPort;
+                // With no port selected, the saved one stays.
+                Config.Instance.ComPort = form.SelectedComPort ?? Config.Instance.ComPort;
                 Config.Instance.OpenReportAfterPrint = form.OpenReportAfterSave;
                 Config.Instance.PlaySoundOnEvent = form.PlaySoundOnEvent;
                 Config.Instance.AutoSaveDeviceStatusOnExit = form.AutoSaveOnExit;

@@ -54,10 +54,10 @@ namespace RE434_Manager
 		}
 		
 		/// <summary>
-		/// Assumes a port is selected; SelectedItem is null when none is.
+		/// Null when no port is selected.
 		/// </summary>
 		public string SelectedComPort {
-			get { return comboBoxComPort.SelectedItem.ToString(); }
+			get { return comboBoxComPort.SelectedItem as string; }
 		}
 		
 		public bool OpenReportAfterSave {

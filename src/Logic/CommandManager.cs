@@ -773,7 +773,11 @@ namespace RE434_Manager.Logic
         public void InitializeComPort()
         {
             comm.SerialPort.Close();
-            comm.SerialPort.PortName = Config.Instance.ComPort;
+            // As at start, the port name stays when no COM port is configured.
+            if (!string.IsNullOrEmpty(Config.Instance.ComPort))
+            {
+                comm.SerialPort.PortName = Config.Instance.ComPort;
+            }
             comm.InitializePort();
         }
 

@@ -54,6 +54,26 @@ namespace Manager.Tests
         }
 
         [Fact]
+        public void PreferencesSaveKeepsTheSavedPortWhenItIsNotListed()
+        {
+            File.WriteAllText("config.xml", OldConfig);
+            MainForm form = ShowMainForm();
+            TurnOnAdminMode(form);
+
+            var answer = Answer(f => f is PreferencesForm, f =>
+            {
+                Get<CheckBox>(f, "playSoundOnEventCheckbox").Checked = false;
+                Get<Button>(f, "buttonSave").PerformClick();
+            });
+            Click(form, "preferencesToolStripMenuItem_Click");
+            answer.Join();
+
+            Config saved = ReadConfigFile();
+            Assert.Equal("COM9", saved.ComPort);
+            Assert.False(saved.PlaySoundOnEvent);
+        }
+
+        [Fact]
         public void PreferencesCancelChangesNothing()
         {
             File.WriteAllText("config.xml", OldConfig);
