@@ -310,7 +310,8 @@ namespace RE434_Manager
         {
             // The retrieval timer does not fetch events until the next retrieval time is reached.
             // The event button passes force to fetch immediately.
-            if(Environment.TickCount >= nextEventRetrieval || force)
+            // The difference taken as an int stays right when TickCount wraps (about 24.9 days).
+            if((int)(Environment.TickCount - nextEventRetrieval) >= 0 || force)
             {
                 SetButtonsEnabled(false);
                 // A failed retrieval reschedules with the shorter delay, so the next attempt comes

@@ -28,7 +28,7 @@ namespace RE434_Manager
         private readonly byte confirmByte = 0xF0;
 
         // Zmienne
-        private long nextAllowedTx;             // kontrola minimalnego odstępu przed nadaniem ramki
+        private long nextAllowedTx = Environment.TickCount; // kontrola minimalnego odstępu przed nadaniem ramki
         private List<byte> rxBuffer;            // bufor odbiorczy
         private long lastReceivedTransmission;  // kontrola minimalnego odstępu pomiędzy rxBufferami
         private long lastConfirmedTransmission; // kontrola minimalnego odstępunpomiędzy potwierdzeniami
@@ -359,7 +359,7 @@ namespace RE434_Manager
             if (InitializePort())
             {
                 // oczekiwanie na minimalny odstęp potrzebny do zakończenia transmisji
-                while (Environment.TickCount < nextAllowedTx)
+                while ((int)(Environment.TickCount - nextAllowedTx) < 0)
                 {
                     // wymagane, aby nie zablokować przetwarzania danych przez port
                     System.Windows.Forms.Application.DoEvents();

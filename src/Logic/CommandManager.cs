@@ -172,11 +172,11 @@ namespace RE434_Manager.Logic
         /// </summary>
         private void WaitTimeout(CommandType expectedCommand)
         {
-            // TickCount wraps after about 24.8 days, and near the wrap the sum in a long can
-            // exceed every tick value, making the loop run until a reply arrives.
+            // TickCount wraps after about 24.8 days; the difference taken as an int stays right
+            // across the wrap.
             long timeout = Environment.TickCount + receiveTimeout;
 
-            while ((Environment.TickCount < timeout) &&
+            while (((int)(Environment.TickCount - timeout) < 0) &&
                    ((receivedTransmission == null) || (receivedTransmission.Command != expectedCommand)))
             {
                 Application.DoEvents();
@@ -694,7 +694,7 @@ namespace RE434_Manager.Logic
 
                 if (comm.CurrentReceiverMode == ReceiverMode.Keeloq)
                 {
-                    while (Environment.TickCount < timeout && LearnDeviceMode)
+                    while ((int)(Environment.TickCount - timeout) < 0 && LearnDeviceMode)
                     {
                         if (BreakCurrentOperation)
                         {
@@ -706,7 +706,7 @@ namespace RE434_Manager.Logic
                             if ((secondTransmissionRemote != null) &&
                                     (secondTransmissionRemote.SerialNumber == receivedRemoteDevice.SerialNumber) &&
                                     (secondTransmissionRemote.EncryptedPart != receivedRemoteDevice.EncryptedPart) &&
-                                    (Environment.TickCount - LearnDeviceTimeout <= secondTransmissionReceivedTime)
+                                    ((int)(Environment.TickCount - secondTransmissionReceivedTime) <= LearnDeviceTimeout)
                                 )
                             {
                                 if (!achievedList.Contains(receivedRemoteDevice))
