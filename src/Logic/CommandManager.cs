@@ -522,14 +522,19 @@ namespace RE434_Manager.Logic
 
                 if ((status != null) && (relay != null))
                 {
-                    deviceStatus.MasterDeviceIndex = GetMasterDeviceIndex();
+                    // A failed read keeps the stored index; 65535 read from the receiver means no
+                    // master.
+                    ushort masterIndex = GetMasterDeviceIndex();
+                    if ((receivedTransmission != null) && (receivedTransmission.Command == CommandType.GetMasterIndex))
+                    {
+                        deviceStatus.MasterDeviceIndex = masterIndex;
+                    }
 
                     deviceStatus.RelayConfig.ConfigBytes = relay.ConfigBytes;
                     uint? hashcode = GetDeviceHashcode();
+                    // A hashcode read failure falls through to the failure report.
                     if (hashcode != null)
                     {
-                        // A hashcode read failure falls through to the up-to-date report without
-                        // comparing anything.
                         if ((deviceStatus.DevicesHashCode != hashcode.Value)
                              || (deviceStatus.MemoryStatus.DeviceCount != status.DeviceCount)
                            )
@@ -546,10 +551,10 @@ namespace RE434_Manager.Logic
                             OnProgressReport(Properties.Resources.MessageGetDeviceListFailed);
                             return false;
                         }
+                        OnProgressReport(Properties.Resources.MessageDeviceListUpToDate);
+                        deviceStatus.MemoryStatus = status;
+                        return true;
                     }
-                    OnProgressReport(Properties.Resources.MessageDeviceListUpToDate);
-                    deviceStatus.MemoryStatus = status;
-                    return true;
                 }
             }
             OnProgressReport(Properties.Resources.MessageGetMemoryStatusFailed);
@@ -610,9 +615,9 @@ namespace RE434_Manager.Logic
                         OnProgressReport(Properties.Resources.MessageWritingToDeviceFinished);
                         return true;
                     }
+                    OnProgressReport(Properties.Resources.MessageDeviceListUpToDate);
+                    return true;
                 }
-                OnProgressReport(Properties.Resources.MessageDeviceListUpToDate);
-                return true;
             }
             OnProgressReport(Properties.Resources.MessageGetMemoryStatusFailed);
             return false;
