@@ -66,13 +66,13 @@ namespace RE434_Manager
             nextAllowedTx = Environment.TickCount + rxToTxDelay;
 
             // Przekroczenie timeoutu pomiędzy odebranymi bajtami
-            if (Environment.TickCount > lastReceivedTransmission + rxTimeout)
+            if ((int)(Environment.TickCount - lastReceivedTransmission) > rxTimeout)
             {
-                // A gap longer than rxTimeout (100 ms) since the last reset starts a new frame, so
-                // stale partial bytes are dropped.
+                // A gap longer than rxTimeout (100 ms) since the last received bytes starts a new
+                // frame, so stale partial bytes are dropped.
                 rxBuffer.Clear();
-                lastReceivedTransmission = Environment.TickCount;
             }
+            lastReceivedTransmission = Environment.TickCount;
 
             // Pobranie bajtów z bufora
             while (SerialPort.BytesToRead > 0)
