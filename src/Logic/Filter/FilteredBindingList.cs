@@ -81,8 +81,8 @@ namespace RE434_Manager.Logic.Filter
         public void AddRange(IEnumerable<T> list)
         {
             // Events are suppressed and auto-sort is turned off so the loop neither raises an
-            // event nor re-sorts for each item; a single sort and a single reset follow at the
-            // end.
+            // event nor re-sorts for each item; a single sort (with auto-sort on) and a single
+            // reset follow at the end.
             this.RaiseListChangedEvents = false;
             bool needSort = this.AutoSortOnChanges;
             this.AutoSortOnChanges = false;
@@ -92,7 +92,9 @@ namespace RE434_Manager.Logic.Filter
             }
 
             this.AutoSortOnChanges = needSort;
-            Sort();
+            if (needSort) {
+                Sort();
+            }
             this.RaiseListChangedEvents = true;
             TriggerListResetEvent();
         }
