@@ -516,8 +516,12 @@ namespace RE434Manager.Logic
                 //If successful
                 if (memoryStatus != null && relayConfig != null)
                 {
-                    //Get master index
-                    deviceStatus.MasterDeviceIndex = this.GetMasterDeviceIndex();
+                    //Get master index; a failed read keeps the stored one
+                    var masterIndex = this.GetMasterDeviceIndex();
+                    if (receivedTransmission != null && receivedTransmission.Command == CommandType.GetMasterIndex)
+                    {
+                        deviceStatus.MasterDeviceIndex = masterIndex;
+                    }
 
                     //Get relay config
                     deviceStatus.RelayConfig.ConfigBytes = relayConfig.ConfigBytes;
@@ -526,11 +530,11 @@ namespace RE434Manager.Logic
                     //Get different access checksums
                     var sums = this.GetAccessDataChecksum();
                     // Only groups whose checksums differ are fetched; a null checksum list is
-                    // passed on unchanged.
+                    // passed on unchanged. A group that fails to read keeps its stored data.
                     var AccessGroupsToSync = deviceStatus.GetDifferentAccessGrous(sums);
                     foreach (var j in AccessGroupsToSync)
                     {
-                        deviceStatus.AccessGroups[j] = this.GetAccessGroupData(j);
+                        deviceStatus.AccessGroups[j] = this.GetAccessGroupData(j) ?? deviceStatus.AccessGroups[j];
                     }
 
                     //Check checksum of the devices
@@ -550,17 +554,17 @@ namespace RE434Manager.Logic
                             OnProgressReport(Resources.MessageDeviceListChangedSuccess);
 
                             deviceStatus.MemoryStatus = memoryStatus;
-                            // Firmware version is stored only on this path, not when the list was
-                            // already up to date.
                             deviceStatus.FirmwareVersion = firmwareVersion;
                             return true;
                         }
-                    }
-                    OnProgressReport(Resources.MessageDeviceListUpToDate);
+                        OnProgressReport(Resources.MessageDeviceListUpToDate);
 
-                    //Memory status is up to date
-                    deviceStatus.MemoryStatus = memoryStatus;
-                    return true;
+                        //Memory status is up to date
+                        deviceStatus.MemoryStatus = memoryStatus;
+                        deviceStatus.FirmwareVersion = firmwareVersion;
+                        return true;
+                    }
+                    // A checksum read failure falls through to the failure report.
                 }
 
             }
@@ -631,10 +635,10 @@ namespace RE434Manager.Logic
                         OnProgressReport(Resources.MessageWritingToDeviceFinished);
                         return true;
                     }
-                }
 
-                OnProgressReport(Resources.MessageDeviceListUpToDate);
-                return true;
+                    OnProgressReport(Resources.MessageDeviceListUpToDate);
+                    return true;
+                }
             }
             OnProgressReport( Resources.MessageGetMemoryStatusFailed);
 
@@ -827,16 +831,16 @@ namespace RE434Manager.Logic
         public bool SetTime()
         {
             // Seven bytes: second, minute, hour, day of week (Sunday = 0), day, month and
-            // two-digit year, e.g. 2024 is sent as 24. DateTime.Now is read separately for each
-            // field, so a second boundary can fall between them.
+            // two-digit year, e.g. 2024 is sent as 24, all from one reading of the clock.
+            var now = DateTime.Now;
             var bytes = new byte[7];
-            bytes[0] = (byte)DateTime.Now.Second;
-            bytes[1] = (byte)DateTime.Now.Minute;
-            bytes[2] = (byte)DateTime.Now.Hour;
-            bytes[3] = (byte)DateTime.Now.DayOfWeek;
-            bytes[4] = (byte)DateTime.Now.Day;
-            bytes[5] = (byte)DateTime.Now.Month;
-            bytes[6] = (byte)(DateTime.Now.Year % 100);
+            bytes[0] = (byte)now.Second;
+            bytes[1] = (byte)now.Minute;
+            bytes[2] = (byte)now.Hour;
+            bytes[3] = (byte)now.DayOfWeek;
+            bytes[4] = (byte)now.Day;
+            bytes[5] = (byte)now.Month;
+            bytes[6] = (byte)(now.Year % 100);
             if (comm == null) return false;
             return this.SendCommandWithRetries(CommandType.SetTime, bytes);
         }
@@ -878,9 +882,8 @@ namespace RE434Manager.Logic
         public bool SetCalibration(int calibration)
         {
             if (comm == null) return false;
-            // Negative values are cast as two's complement, e.g. -5 becomes 0xFB, which is not the
-            // 0x00..0x1F form GetCalibration reads back.
-            return this.SendCommandWithRetries(CommandType.SetCalibration, (byte)calibration);
+            // Encoded as GetCalibration reads it back: 0x20 + n for +n and n alone for -n.
+            return this.SendCommandWithRetries(CommandType.SetCalibration, (byte)(calibration >= 0 ? 0x20 + calibration : -calibration));
         }
 
         /// <summary>
@@ -950,6 +953,7 @@ namespace RE434Manager.Logic
         /// </summary>
         internal int? GetGroupCount()
         {
+            if (comm == null) return null;
             if (this.SendCommandWithRetries(CommandType.GetAccessGroupAndRangeCount))
             {
                 return this.receivedTransmission.AccessGroupCount;
@@ -975,15 +979,15 @@ namespace RE434Manager.Logic
                 var accessGroup = new AccessGroup(Common.GetRange(this.receivedTransmission.ReceivedBytes, 4, 18));
                 accessGroup.Name = "Grupa " + (1 + groupIndex).ToString();
                 // Each request returns four 5-byte ranges at offsets 4, 9, 14 and 19; a count of 6
-                // means requests for index 0 and 4, reading 8 ranges.
+                // means requests for index 0 and 4, keeping 6 of the 8 ranges read.
                 for (var ii = 0; ii < accessRangeCount; ii += 4)
                 {
                     if (this.SendCommandWithRetries(CommandType.GetAccessRange, (byte)(groupIndex), (byte)(ii)))
                     {
                         accessGroup.AddAccessRange(Common.GetRange(this.receivedTransmission.ReceivedBytes, 4, 8));
-                        accessGroup.AddAccessRange(Common.GetRange(this.receivedTransmission.ReceivedBytes, 9, 13));
-                        accessGroup.AddAccessRange(Common.GetRange(this.receivedTransmission.ReceivedBytes, 14, 18));
-                        accessGroup.AddAccessRange(Common.GetRange(this.receivedTransmission.ReceivedBytes, 19, 23));
+                        if (ii + 1 < accessRangeCount) { accessGroup.AddAccessRange(Common.GetRange(this.receivedTransmission.ReceivedBytes, 9, 13)); }
+                        if (ii + 2 < accessRangeCount) { accessGroup.AddAccessRange(Common.GetRange(this.receivedTransmission.ReceivedBytes, 14, 18)); }
+                        if (ii + 3 < accessRangeCount) { accessGroup.AddAccessRange(Common.GetRange(this.receivedTransmission.ReceivedBytes, 19, 23)); }
                     }
                     else { return null; }
                 }
@@ -1010,10 +1014,9 @@ namespace RE434Manager.Logic
                     var last = rangeCount == group.AccessRanges.Count;
                     if (rangeCount % 3 == 0 || last)
                     {
-                        // Ranges are sent three at a time, prefixed with the group index and a
-                        // start index. After ranges 1-3 the index is 0. A final partial batch gets
-                        // rangeCount - 1 instead, e.g. 5 ranges sends 0 then 4.
-                        groupData.Insert(0, (byte)(last ? (rangeCount - 1) : (rangeCount - 3)));
+                        // Ranges are sent three at a time, prefixed with the group index and the
+                        // index of the batch's first range, e.g. 5 ranges sends 0 then 3.
+                        groupData.Insert(0, (byte)((rangeCount - 1) / 3 * 3));
                         groupData.Insert(0, (byte)groupIndex);
                         if (!this.SendCommandWithRetries(CommandType.SetAccessRange,
                                                                         groupData.ToArray())) { return false; }
@@ -1031,11 +1034,13 @@ namespace RE434Manager.Logic
 
         public bool ClearEventMemory()
         {
+            if (comm == null) return false;
             return this.SendCommandWithRetries(CommandType.ClearEventLog);
         }
 
         public bool SetPinCode(byte[] oldPincode, byte[] newPinCode)
         {
+            if (comm == null) return false;
             List<byte> bytes = new List<byte>();
             bytes.AddRange(oldPincode);
             bytes.AddRange(newPinCode);
