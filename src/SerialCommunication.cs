@@ -36,11 +36,6 @@ namespace RE434_Manager
         // Tryb pracy
         private ReceiverMode currentMode = ReceiverMode.Daimonion;
 
-        // Zdarzenia komunikacyjne
-        TransmissionEvent transmissionReceived;
-        KeeloqEvent keeloqReceived;
-        DataReceivedEvent dataReceived;
-
         // Flaga wstrzymania odbioru danych
         private bool suspendReceive = false;
 
@@ -117,10 +112,10 @@ namespace RE434_Manager
                 // Przetwarzanie ramki Keeloq
                 if (IsKeeloqDevice())
                 {
-                    if (keeloqReceived != null)
+                    if (KeeloqReceived != null)
                     {
                         RemoteDevice remote = new RemoteDevice(rxBuffer.ToArray());
-                        keeloqReceived(remote);
+                        KeeloqReceived(remote);
                     }
 
                     // A Keeloq frame is consumed whether or not anyone is listening, so the next
@@ -229,9 +224,9 @@ namespace RE434_Manager
 
         private void InterpretTransmission()
         {
-            if (transmissionReceived != null)
+            if (TransmissionReceived != null)
             {
-                transmissionReceived(new Logic.Transmission(rxBuffer));
+                TransmissionReceived(new Logic.Transmission(rxBuffer));
             }
 
             rxBuffer.Clear();
@@ -348,9 +343,9 @@ namespace RE434_Manager
 
         private void PrintBuffer()
         {
-            if (dataReceived != null)
+            if (DataReceived != null)
             {
-                dataReceived(rxBuffer);
+                DataReceived(rxBuffer);
             }
         }
 
@@ -474,91 +469,9 @@ namespace RE434_Manager
         }
 
         #region Eventy
-        public event TransmissionEvent TransmissionReceived
-        {
-            add
-            {
-                // Lock-free subscribe: retries the combine until no other thread replaced the
-                // delegate in between.
-                TransmissionEvent handler = this.transmissionReceived;
-                TransmissionEvent prevHandler;
-
-                do
-                {
-                    prevHandler = handler;
-                    TransmissionEvent newHandler = (TransmissionEvent)System.Delegate.Combine(prevHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<TransmissionEvent>(ref this.transmissionReceived, newHandler, prevHandler);
-                } while (handler != prevHandler);
-            }
-            remove
-            {
-                TransmissionEvent handler = this.transmissionReceived;
-                TransmissionEvent prevHandler;
-
-                do
-                {
-                    prevHandler = handler;
-                    TransmissionEvent newHandler = (TransmissionEvent)System.Delegate.Remove(prevHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<TransmissionEvent>(ref this.transmissionReceived, newHandler, prevHandler);
-                } while (handler != prevHandler);
-            }
-        }
-
-        public event KeeloqEvent KeeloqReceived
-        {
-            add
-            {
-                KeeloqEvent handler = this.keeloqReceived;
-                KeeloqEvent prevHandler;
-
-                do
-                {
-                    prevHandler = handler;
-                    KeeloqEvent newHandler = (KeeloqEvent)System.Delegate.Combine(prevHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<KeeloqEvent>(ref this.keeloqReceived, newHandler, prevHandler);
-                } while (handler != prevHandler);
-            }
-            remove
-            {
-                KeeloqEvent handler = this.keeloqReceived;
-                KeeloqEvent prevHandler;
-
-                do
-                {
-                    prevHandler = handler;
-                    KeeloqEvent newHandler = (KeeloqEvent)System.Delegate.Remove(prevHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<KeeloqEvent>(ref this.keeloqReceived, newHandler, prevHandler);
-                } while (handler != prevHandler);
-            }
-        }
-
-        public event DataReceivedEvent DataReceived
-        {
-            add
-            {
-                DataReceivedEvent handler = this.dataReceived;
-                DataReceivedEvent prevHandler;
-
-                do
-                {
-                    prevHandler = handler;
-                    DataReceivedEvent newHandler = (DataReceivedEvent)System.Delegate.Combine(prevHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DataReceivedEvent>(ref this.dataReceived, newHandler, prevHandler);
-                } while (handler != prevHandler);
-            }
-            remove
-            {
-                DataReceivedEvent handler = this.dataReceived;
-                DataReceivedEvent prevHandler;
-
-                do
-                {
-                    prevHandler = handler;
-                    DataReceivedEvent newHandler = (DataReceivedEvent)System.Delegate.Remove(prevHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DataReceivedEvent>(ref this.dataReceived, newHandler, prevHandler);
-                } while (handler != prevHandler);
-            }
-        }
+        public event TransmissionEvent TransmissionReceived;
+        public event KeeloqEvent KeeloqReceived;
+        public event DataReceivedEvent DataReceived;
         #endregion
 
         #region IDisposable Members
