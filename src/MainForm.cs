@@ -691,7 +691,7 @@ namespace RE434_Manager
             RunRelays(relays);
         }
 
-        private void buttonRemove3_Click(object sender, EventArgs e)
+        private void buttonRemote3_Click(object sender, EventArgs e)
         {
             int relays = Config.Instance.RelayConfig >> 8 & 0x000F;
             RunRelays(relays);
@@ -950,7 +950,7 @@ namespace RE434_Manager
             {
                 control.Visible = adminModeOn;
             }
-            buttongGetMissingEvents.Visible = true;
+            buttonGetMissingEvents.Visible = true;
             buttonReadDeviceStatus.Visible = true;
 
             groupBoxRelayConfig.Visible = adminModeOn;
@@ -1028,7 +1028,7 @@ namespace RE434_Manager
             }
         }
 
-        private void buttongGetMissingEvents_Click(object sender, EventArgs e)
+        private void buttonGetMissingEvents_Click(object sender, EventArgs e)
         {
             RetrieveMissingEvents(true);
         }
@@ -1226,7 +1226,7 @@ namespace RE434_Manager
             this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.deviceStatusGroupBox = new System.Windows.Forms.GroupBox();
             this.buttonClearEventList = new System.Windows.Forms.Button();
-            this.buttongGetMissingEvents = new System.Windows.Forms.Button();
+            this.buttonGetMissingEvents = new System.Windows.Forms.Button();
             this.buttonPairDevices = new System.Windows.Forms.Button();
             this.buttonLearnDevice = new System.Windows.Forms.Button();
             this.buttonErase = new System.Windows.Forms.Button();
@@ -1235,7 +1235,7 @@ namespace RE434_Manager
             this.virtualRemoteGroupBox = new System.Windows.Forms.GroupBox();
             this.buttonRemoteSettings = new System.Windows.Forms.Button();
             this.buttonRemote4 = new System.Windows.Forms.Button();
-            this.buttonRemove3 = new System.Windows.Forms.Button();
+            this.buttonRemote3 = new System.Windows.Forms.Button();
             this.buttonRemote2 = new System.Windows.Forms.Button();
             this.buttonRemote1 = new System.Windows.Forms.Button();
             this.panelLeft = new System.Windows.Forms.Panel();
@@ -1706,7 +1706,7 @@ namespace RE434_Manager
             // 
             this.deviceStatusGroupBox.AutoSize = true;
             this.deviceStatusGroupBox.Controls.Add(this.buttonClearEventList);
-            this.deviceStatusGroupBox.Controls.Add(this.buttongGetMissingEvents);
+            this.deviceStatusGroupBox.Controls.Add(this.buttonGetMissingEvents);
             this.deviceStatusGroupBox.Controls.Add(this.buttonPairDevices);
             this.deviceStatusGroupBox.Controls.Add(this.buttonLearnDevice);
             this.deviceStatusGroupBox.Controls.Add(this.buttonErase);
@@ -1731,16 +1731,16 @@ namespace RE434_Manager
             this.buttonClearEventList.UseVisualStyleBackColor = true;
             this.buttonClearEventList.Click += new System.EventHandler(this.buttonClearEventList_Click_1);
             // 
-            // buttongGetMissingEvents
+            // buttonGetMissingEvents
             // 
-            this.buttongGetMissingEvents.Dock = System.Windows.Forms.DockStyle.Top;
-            this.buttongGetMissingEvents.Location = new System.Drawing.Point(3, 131);
-            this.buttongGetMissingEvents.Name = "buttongGetMissingEvents";
-            this.buttongGetMissingEvents.Size = new System.Drawing.Size(173, 23);
-            this.buttongGetMissingEvents.TabIndex = 16;
-            this.buttongGetMissingEvents.Text = "Pobierz zapamiętane zdarzenia";
-            this.buttongGetMissingEvents.UseVisualStyleBackColor = true;
-            this.buttongGetMissingEvents.Click += new System.EventHandler(this.buttongGetMissingEvents_Click);
+            this.buttonGetMissingEvents.Dock = System.Windows.Forms.DockStyle.Top;
+            this.buttonGetMissingEvents.Location = new System.Drawing.Point(3, 131);
+            this.buttonGetMissingEvents.Name = "buttonGetMissingEvents";
+            this.buttonGetMissingEvents.Size = new System.Drawing.Size(173, 23);
+            this.buttonGetMissingEvents.TabIndex = 16;
+            this.buttonGetMissingEvents.Text = "Pobierz zapamiętane zdarzenia";
+            this.buttonGetMissingEvents.UseVisualStyleBackColor = true;
+            this.buttonGetMissingEvents.Click += new System.EventHandler(this.buttonGetMissingEvents_Click);
             // 
             // buttonPairDevices
             // 
@@ -1802,7 +1802,7 @@ namespace RE434_Manager
             this.virtualRemoteGroupBox.AutoSize = true;
             this.virtualRemoteGroupBox.Controls.Add(this.buttonRemoteSettings);
             this.virtualRemoteGroupBox.Controls.Add(this.buttonRemote4);
-            this.virtualRemoteGroupBox.Controls.Add(this.buttonRemove3);
+            this.virtualRemoteGroupBox.Controls.Add(this.buttonRemote3);
             this.virtualRemoteGroupBox.Controls.Add(this.buttonRemote2);
             this.virtualRemoteGroupBox.Controls.Add(this.buttonRemote1);
             this.virtualRemoteGroupBox.Dock = System.Windows.Forms.DockStyle.Top;
@@ -1833,15 +1833,15 @@ namespace RE434_Manager
             this.buttonRemote4.UseVisualStyleBackColor = true;
             this.buttonRemote4.Click += new System.EventHandler(this.buttonRemote4_Click);
             // 
-            // buttonRemove3
+            // buttonRemote3
             // 
-            this.buttonRemove3.Location = new System.Drawing.Point(40, 43);
-            this.buttonRemove3.Name = "buttonRemove3";
-            this.buttonRemove3.Size = new System.Drawing.Size(30, 23);
-            this.buttonRemove3.TabIndex = 8;
-            this.buttonRemove3.Text = "3";
-            this.buttonRemove3.UseVisualStyleBackColor = true;
-            this.buttonRemove3.Click += new System.EventHandler(this.buttonRemove3_Click);
+            this.buttonRemote3.Location = new System.Drawing.Point(40, 43);
+            this.buttonRemote3.Name = "buttonRemote3";
+            this.buttonRemote3.Size = new System.Drawing.Size(30, 23);
+            this.buttonRemote3.TabIndex = 8;
+            this.buttonRemote3.Text = "3";
+            this.buttonRemote3.UseVisualStyleBackColor = true;
+            this.buttonRemote3.Click += new System.EventHandler(this.buttonRemote3_Click);
             // 
             // buttonRemote2
             // 
@@ -2188,7 +2188,7 @@ namespace RE434_Manager
         private System.Windows.Forms.Button buttonWriteDeviceStatus;
         private System.Windows.Forms.GroupBox virtualRemoteGroupBox;
         private System.Windows.Forms.Button buttonRemote4;
-        private System.Windows.Forms.Button buttonRemove3;
+        private System.Windows.Forms.Button buttonRemote3;
         private System.Windows.Forms.Button buttonRemote2;
         private System.Windows.Forms.Button buttonRemote1;
         private System.Windows.Forms.DataGridView dataGridViewDevices;
@@ -2236,7 +2236,7 @@ namespace RE434_Manager
         private System.Windows.Forms.Button buttonPairDevices;
         private System.Windows.Forms.Button buttonChangeAdminMode;
         private System.Windows.Forms.Button buttonChangePIN;
-        private System.Windows.Forms.Button buttongGetMissingEvents;
+        private System.Windows.Forms.Button buttonGetMissingEvents;
         private System.Windows.Forms.Timer autoSaveTimer;
         private System.Windows.Forms.Button buttonBreakCurrentAction;
         private System.Windows.Forms.ToolStripMenuItem removeDevicesOnlyFromListToolStripMenuItem;

@@ -242,7 +242,7 @@ namespace Manager.Tests
             MainForm form = StartProgram();
 
             Click(form, "buttonRemote2_Click");
-            Click(form, "buttonRemove3_Click");
+            Click(form, "buttonRemote3_Click");
 
             Assert.Equal(new[] { 2, 4 }, Receiver.Events.Select(e => (int)e.Relays).ToArray());
             Assert.True(WaitFor(() => DeviceEventLog.Instance.Events.Count == 2));
@@ -287,7 +287,7 @@ namespace Manager.Tests
             // Busy from the first command to the end of the fetching, not between commands.
             Assert.Equal(new[] { false }, busy.SkipWhile(b => b).ToArray());
 
-            Click(form, "buttongGetMissingEvents_Click");
+            Click(form, "buttonGetMissingEvents_Click");
 
             Assert.Equal(3, DeviceEventLog.Instance.Events.Count);
             Assert.Equal(2, Count("GetEventById"));

@@ -14,7 +14,7 @@ namespace RE434_Manager.UI.Reports
 
         #region UI Controls
 
-        private GroupBox groupBoxKanaly;
+        private GroupBox groupBoxZdarzenia;
         private GroupBox groupBoxUzytkownicy;
         private Button buttonVisibleEvents;
         private Button buttonVisibleUsers;
@@ -37,25 +37,25 @@ namespace RE434_Manager.UI.Reports
 
         private void InitializeComponent()
         {
-            this.groupBoxKanaly = new System.Windows.Forms.GroupBox();
+            this.groupBoxZdarzenia = new System.Windows.Forms.GroupBox();
             this.buttonSelectedEvents = new System.Windows.Forms.Button();
             this.buttonVisibleEvents = new System.Windows.Forms.Button();
             this.groupBoxUzytkownicy = new System.Windows.Forms.GroupBox();
             this.buttonVisibleUsers = new System.Windows.Forms.Button();
             this.buttonSelectedUsers = new System.Windows.Forms.Button();
             this.buttonExit = new System.Windows.Forms.Button();
-            this.groupBoxKanaly.SuspendLayout();
+            this.groupBoxZdarzenia.SuspendLayout();
             this.groupBoxUzytkownicy.SuspendLayout();
             this.SuspendLayout();
 
-            this.groupBoxKanaly.Controls.Add(this.buttonSelectedEvents);
-            this.groupBoxKanaly.Controls.Add(this.buttonVisibleEvents);
-            this.groupBoxKanaly.Location = new System.Drawing.Point(12, 12);
-            this.groupBoxKanaly.Name = "groupBoxKanaly";
-            this.groupBoxKanaly.Size = new System.Drawing.Size(197, 85);
-            this.groupBoxKanaly.TabIndex = 0;
-            this.groupBoxKanaly.TabStop = false;
-            this.groupBoxKanaly.Text = "Raport dla zdażeń";
+            this.groupBoxZdarzenia.Controls.Add(this.buttonSelectedEvents);
+            this.groupBoxZdarzenia.Controls.Add(this.buttonVisibleEvents);
+            this.groupBoxZdarzenia.Location = new System.Drawing.Point(12, 12);
+            this.groupBoxZdarzenia.Name = "groupBoxZdarzenia";
+            this.groupBoxZdarzenia.Size = new System.Drawing.Size(197, 85);
+            this.groupBoxZdarzenia.TabIndex = 0;
+            this.groupBoxZdarzenia.TabStop = false;
+            this.groupBoxZdarzenia.Text = "Raport dla zdażeń";
             // 
             // buttonSelectedEvents
             // 
@@ -127,12 +127,12 @@ namespace RE434_Manager.UI.Reports
             this.CancelButton = this.buttonExit;
             this.ClientSize = new System.Drawing.Size(416, 138);
             this.Controls.Add(this.groupBoxUzytkownicy);
-            this.Controls.Add(this.groupBoxKanaly);
+            this.Controls.Add(this.groupBoxZdarzenia);
             this.Controls.Add(this.buttonExit);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.Name = "EventReport";
             this.Text = "Raport zdarzeń";
-            this.groupBoxKanaly.ResumeLayout(false);
+            this.groupBoxZdarzenia.ResumeLayout(false);
             this.groupBoxUzytkownicy.ResumeLayout(false);
             this.ResumeLayout(false);
         }
