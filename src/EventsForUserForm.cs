@@ -35,9 +35,7 @@ namespace RE434_Manager
 			// DataPropertyName.
 			dataGridViewEvents.AutoGenerateColumns = false;
 
-			List<RemoteDeviceEvent> tmpList = new List<RemoteDeviceEvent>(events);
-
-			dataGridViewEvents.DataSource = tmpList;
+			dataGridViewEvents.DataSource = new List<RemoteDeviceEvent>(events);
 			Text = Properties.Resources.EventsForRemoteDevices;
 		}
 

@@ -396,7 +396,6 @@ namespace RE434_Manager
 
         private void radioButton_CheckedChanged(object sender, EventArgs e)
         {
-            bool isChecked = (sender as RadioButton).Checked;
         }
 
         private void exitToolStripMenuItem_Click(object sender, EventArgs e)

@@ -193,8 +193,7 @@ namespace RE434_Manager
             {
                 try
                 {
-                    ushort val = ushort.Parse(textBoxVisibleIndex.Text);
-                    return val;
+                    return ushort.Parse(textBoxVisibleIndex.Text);
                 }
                 catch
                 {

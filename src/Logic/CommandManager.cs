@@ -335,7 +335,7 @@ namespace RE434_Manager.Logic
         /// </summary>
         public List<RemoteDevice> GetAllDevices()
         {
-            long ticks1 = Environment.TickCount;
+            long startTicks = Environment.TickCount;
             List<RemoteDevice> devices = new List<RemoteDevice>();
 
 
@@ -372,8 +372,7 @@ namespace RE434_Manager.Logic
                 }
             }
 
-            long ticks2 = Environment.TickCount;
-            long ticks = ticks2 - ticks1;
+            long ticks = Environment.TickCount - startTicks;
 
             if (ProgressReportEvent != null)
             {

@@ -141,11 +141,10 @@ namespace RE434_Manager.Logic.Security
 
         private static uint ConvertEndiannes(uint source)
         {
-            uint val = (uint)(((source >> 24) & 0x000000ff) +
+            return ((source >> 24) & 0x000000ff) +
                 ((source << 24) & 0xff000000) +
                 ((source >> 8) & 0x0000ff00) +
-                ((source << 8) & 0x00ff0000));
-            return val;
+                ((source << 8) & 0x00ff0000);
         }
     }
 }
