@@ -268,7 +268,7 @@ namespace RE434_Manager
                 List<byte> dataTable = new List<byte>();
 
                 // bajty danych
-                dataTable.Add(0xC0);
+                dataTable.Add(initByte);
                 // The length byte 4 matches the three data bytes plus the checksum that follows.
                 dataTable.Add(0x04);
                 dataTable.Add(0x00);

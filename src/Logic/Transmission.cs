@@ -128,7 +128,7 @@ namespace RE434_Manager.Logic
                 {
                     return (UInt16)((ReceivedBytes[4] << 8) + ReceivedBytes[5]);
                 }
-                return 65535; // błąd - zwracam maksymalną możliwą wartość
+                return CommandManager.ErrorIndex; // błąd - zwracam maksymalną możliwą wartość
             }
         }
 

@@ -110,7 +110,7 @@ namespace RE434_Manager.Logic.Security
         {
             Array.Copy(v, v0, 2);
 
-            sum = 3337565984; // delta * 32
+            sum = delta * 32;
 
             uint[] k = DeviceConfiguration.Instance.CipherCode;
 
