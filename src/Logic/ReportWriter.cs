@@ -129,13 +129,13 @@ namespace RE434_Manager.Logic
             // as 2.5 [s].
             RelayConfig config = DeviceConfiguration.Instance.RelayConfig;
             if ((relays & (int)Relay.Relay1) != 0)
-                AddRow(sheet, false, "1", config.GetRelayName(Relay.Relay1), config.GetRelayFunction(Relay.Relay1) == 0 ? "Bistabilne" : ((int)config.GetRelayFunction(Relay.Relay1) * 0.1).ToString("0.0 [s]"));
+                AddRow(sheet, false, "1", config.GetRelayName(Relay.Relay1), config.GetRelayFunction(Relay.Relay1) == 0 ? "Bistabilne" : (config.GetRelayFunction(Relay.Relay1) * 0.1).ToString("0.0 [s]"));
             if ((relays & (int)Relay.Relay2) != 0)
-                AddRow(sheet, false, "2", config.GetRelayName(Relay.Relay2), config.GetRelayFunction(Relay.Relay2) == 0 ? "Bistabilne" : ((int)config.GetRelayFunction(Relay.Relay2) * 0.1).ToString("0.0 [s]"));
+                AddRow(sheet, false, "2", config.GetRelayName(Relay.Relay2), config.GetRelayFunction(Relay.Relay2) == 0 ? "Bistabilne" : (config.GetRelayFunction(Relay.Relay2) * 0.1).ToString("0.0 [s]"));
             if ((relays & (int)Relay.Relay3) != 0)
-                AddRow(sheet, false, "3", config.GetRelayName(Relay.Relay3), config.GetRelayFunction(Relay.Relay3) == 0 ? "Bistabilne" : ((int)config.GetRelayFunction(Relay.Relay3) * 0.1).ToString("0.0 [s]"));
+                AddRow(sheet, false, "3", config.GetRelayName(Relay.Relay3), config.GetRelayFunction(Relay.Relay3) == 0 ? "Bistabilne" : (config.GetRelayFunction(Relay.Relay3) * 0.1).ToString("0.0 [s]"));
             if ((relays & (int)Relay.Relay4) != 0)
-                AddRow(sheet, false, "4", config.GetRelayName(Relay.Relay4), config.GetRelayFunction(Relay.Relay4) == 0 ? "Bistabilne" : ((int)config.GetRelayFunction(Relay.Relay4) * 0.1).ToString("0.0 [s]"));
+                AddRow(sheet, false, "4", config.GetRelayName(Relay.Relay4), config.GetRelayFunction(Relay.Relay4) == 0 ? "Bistabilne" : (config.GetRelayFunction(Relay.Relay4) * 0.1).ToString("0.0 [s]"));
         }
 
         static void CreateEventsList(Workbook book, IList<RemoteDeviceEvent> events)
